@@ -1,0 +1,8 @@
+namespace DiagnoseFramework
+{
+    public struct Adaptations
+    {
+        public int Channel;
+        public string ChannelDescription;
+    }
+}

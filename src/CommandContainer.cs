@@ -1,0 +1,7 @@
+namespace DiagnoseFramework
+{
+    public struct CommandContainer
+    {
+        public byte[] command;
+    }
+}

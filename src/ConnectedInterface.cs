@@ -1,0 +1,9 @@
+namespace DiagnoseFramework
+{
+    public enum ConnectedInterface
+    {
+        NoInterfaceConnected,
+        K2CP,
+        VCI
+    }
+}

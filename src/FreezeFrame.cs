@@ -1,0 +1,9 @@
+namespace DiagnoseFramework
+{
+    public struct FreezeFrame
+    {
+        public uint faultCode;
+        public FreezeFrameValue[] freezeFrameValues;
+        public int milage;
+    }
+}

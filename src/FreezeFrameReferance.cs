@@ -1,0 +1,8 @@
+namespace DiagnoseFramework
+{
+    public struct FreezeFrameReferance
+    {
+        public uint faultCode;
+        public uint[] referances;
+    }
+}

@@ -1,0 +1,9 @@
+namespace DiagnoseFramework
+{
+    public struct FreezeFrameValue
+    {
+        public double currentValue;
+        public string descriptions;
+        public string units;
+    }
+}

@@ -1,0 +1,10 @@
+namespace DiagnoseFramework
+{
+    public enum KWPFastStatus
+    {
+        NotConnected,
+        CAN,
+        KWP2000,
+        DS3
+    }
+}

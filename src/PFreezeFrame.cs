@@ -1,0 +1,8 @@
+namespace DiagnoseFramework
+{
+    public struct PFreezeFrame
+    {
+        public uint faultCode;
+        public PFreezeFrameValue[] freezeFrameValues;
+    }
+}

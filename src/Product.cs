@@ -1,0 +1,11 @@
+namespace DiagnoseFramework
+{
+    public enum Product
+    {
+        ProductNotSet,
+        Braletix,
+        BavarianTechnic,
+        ModenaTechnic,
+        TractorTech
+    }
+}

@@ -1,0 +1,11 @@
+namespace DiagnoseFramework
+{
+    public enum ServiceFunctionType
+    {
+        Command,
+        Activation,
+        VagAdaptation,
+        VagOutputTest,
+        VagBasicSettings
+    }
+}

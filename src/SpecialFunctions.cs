@@ -1,0 +1,10 @@
+namespace DiagnoseFramework
+{
+    public struct SpecialFunctions
+    {
+        #region Public Fields
+        public string function;
+        public string description;
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace DiagnoseFramework
+{
+    public struct SystemTestReferance
+    {
+        public string desc;
+        public string fileName;
+        public string operationType;
+    }
+}
