@@ -14,8 +14,6 @@ using System.Globalization;
 using System.Resources;
 using System.Text;
 
-using DiagnoseFramework.Memory;
-
 
 namespace DiagnoseFramework
 {
@@ -530,7 +528,7 @@ namespace DiagnoseFramework
                 return newData;
             }
 
-            return Util.StringFunctions.ConvertStringToByteArray(System.Text.Encoding.UTF7.GetString(data).Replace("\0", string.Empty));
+            return StringFunctions.ConvertStringToByteArray(System.Text.Encoding.UTF7.GetString(data).Replace("\0", string.Empty));
         }
 
 
@@ -1394,10 +1392,10 @@ namespace DiagnoseFramework
                     break;
 
                 case 500:
-                    return Util.StringFunctions.ConvertBytesToAsciiString(av.RawValue, 0, av.RawValue.Length);
+                    return StringFunctions.ConvertBytesToAsciiString(av.RawValue, 0, av.RawValue.Length);
 
                 case 501:
-                    return Util.StringFunctions.ConvertBytesToHexString(av.RawValue);
+                    return StringFunctions.ConvertBytesToHexString(av.RawValue);
 
                 case 1000: // Normal Off 00 
                     // The status cases test only the first byte against av.Mask. IsMaskSet is true
@@ -1620,7 +1618,7 @@ namespace DiagnoseFramework
 
                 case 301:
                     // Hex of the first three bytes in reverse order, separated by spaces.
-                    result = Util.StringFunctions.ConvertByteToHexString(av.RawValue[2]) + " " + Util.StringFunctions.ConvertByteToHexString(av.RawValue[1]) + " " + Util.StringFunctions.ConvertByteToHexString(av.RawValue[0]);
+                    result = StringFunctions.ConvertByteToHexString(av.RawValue[2]) + " " + StringFunctions.ConvertByteToHexString(av.RawValue[1]) + " " + StringFunctions.ConvertByteToHexString(av.RawValue[0]);
                     break;
 
                 case 302:
@@ -1633,7 +1631,7 @@ namespace DiagnoseFramework
                     // The three switched bytes fill the low three slots and index 3 stays zero;
                     // the four bytes are then read as a UInt32 in host order. Other lengths leave
                     // the result empty.
-                    Util.StringFunctions.SwitchEndian(av.RawValue).CopyTo(data, 0);
+                    StringFunctions.SwitchEndian(av.RawValue).CopyTo(data, 0);
                     result = (BitConverter.ToUInt32(data, 0)).ToString(CultureInfo.InvariantCulture);
                     break;
 
@@ -2334,11 +2332,11 @@ namespace DiagnoseFramework
             // Builds the key from both bytes in hex. An empty resource string falls back to the
             // two hex bytes. A missing key yields null, which makes the table path's ToString
             // throw and so gives an empty result.
-            string key = "Text_" + Util.StringFunctions.ConvertByteToHexString(x) + "_" + Util.StringFunctions.ConvertByteToHexString(y);
+            string key = "Text_" + StringFunctions.ConvertByteToHexString(x) + "_" + StringFunctions.ConvertByteToHexString(y);
             string text = MResourceManager.GetString(key);
             if (text != null && text.Length == 0)
             {
-                return Util.StringFunctions.ConvertByteToHexString(x) + " " + Util.StringFunctions.ConvertByteToHexString(y);
+                return StringFunctions.ConvertByteToHexString(x) + " " + StringFunctions.ConvertByteToHexString(y);
             }
             return text;
         }
