@@ -22,7 +22,7 @@ namespace DiagnoseFramework
         [DllImport("winmm.dll")]
         public static extern int timeBeginPeriod(int uPeriod);
 
-        [DllImport("winmm.dll")]
+        [DllImport("winmm.dll", EntryPoint = "timeEndPeriod")]
         public static extern int TimeEndPeriod(int uPeriod);
 
         [DllImport("kernel32.dll", CharSet=CharSet.Auto, SetLastError=true)]
