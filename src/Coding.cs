@@ -118,7 +118,7 @@ namespace DiagnoseFramework
             // Depending on if we're using encrypted XML or not
             if (StringFunctions.Right(fileName, 1) == ".")
             {
-                Stream fileMemStreamClass = StringFunctions.GetEncryptedFile(fileName, "XMLxor");
+                Stream fileMemStreamClass = StringFunctions.GetEncryptedFile(fileName, "XMLxor00");
                 xmlReader = new XmlTextReader(fileMemStreamClass);
             }
             else

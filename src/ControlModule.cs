@@ -219,7 +219,7 @@ namespace DiagnoseFramework
         public ControlModule(string fileName)
         {
             var fs = StringFunctions.Right(fileName, 1) == "2" ?
-                StringFunctions.GetEncryptedFile(fileName, "slumberbeam1237535") :
+                StringFunctions.GetEncryptedFile(fileName, "slumberb") :
                 new FileStream(fileName, FileMode.Open, FileAccess.Read);
 
             var reader = new XmlTextReader(fs)
@@ -332,7 +332,7 @@ namespace DiagnoseFramework
 
             fileName = Environment.CurrentDirectory + @"\Module\" + fileName + "2";
             var reader = new XmlTextReader(StringFunctions.Right(fileName, 1) == "2" ?
-                StringFunctions.GetEncryptedFile(fileName, "slumberbeam1237535") :
+                StringFunctions.GetEncryptedFile(fileName, "slumberb") :
                 new FileStream(fileName, FileMode.Open)){WhitespaceHandling = WhitespaceHandling.All, XmlResolver = null};
 
             XmlDocument xmlDocument = new XmlDocument();
@@ -352,9 +352,9 @@ namespace DiagnoseFramework
                 VAGSharedObjects.FaultCodeFormat = this.FaultCodeFormat;
                 VAGSharedObjects.FaultCodePacketLength = this.FaultCodePacketLength;
                 VAGSharedObjects.FaultCodeByteLength = this.FaultCodeByteLength;
-                this.FaultCodeOffset = VAGSharedObjects.FaultCodeOffset;
-                this.DisplayPCode = VAGSharedObjects.DisplayPCode;
-                this.FreezeFrameType = VAGSharedObjects.FreezeFrameType;
+                VAGSharedObjects.FaultCodeOffset = this.FaultCodeOffset;
+                VAGSharedObjects.DisplayPCode = this.DisplayPCode;
+                VAGSharedObjects.FreezeFrameType = this.FreezeFrameType;
             }
         }
 
@@ -603,6 +603,7 @@ namespace DiagnoseFramework
                     }
                     faultCode.FaultDesc = DesiredLanguage(xn);
                     PossibleFaultCodes.Add(faultCode);
+                    FaultCodeConfig.PossibleFaultCodes[faultCode.FaultId] = faultCode;
                     i++;
                 }
             }

@@ -16,7 +16,7 @@ namespace DiagnoseFramework
         private bool displayPCode;
         private bool switchEndian;
         private FreezeFrameFormatting freezeFrameFormatting;
-        private Dictionary<uint, FaultCode> possibleFaultCodes;
+        private Dictionary<uint, FaultCode> possibleFaultCodes = new Dictionary<uint, FaultCode>();
         private Dictionary<uint, FreezeFrameFormula> freezeFrameFormulas;
         private Dictionary<uint, FreezeFrameReferance> freezeFrameReferances;
 
