@@ -802,8 +802,8 @@ namespace DiagnoseFramework
 
         
         /// <summary>
-        /// The rounding code reads as follows. 101 floors to a whole number, and 0 or above builds
-        /// a custom format pattern from the code and formats with the current culture. -1 to -99
+        /// The rounding code reads as follows. 101 floors to a whole number, and 0 or above rounds
+        /// to that many decimals and formats with the current culture. -1 to -99
         /// cut the value to that many decimals without rounding, and -100 and below floor. The
         /// floor and truncation branches print with the invariant culture.
         /// </summary>
@@ -816,7 +816,7 @@ namespace DiagnoseFramework
             
             if(roundingDigits>=0)
             {
-                string numFormat = "#####0." + roundingDigits.ToString(CultureInfo.InvariantCulture);
+                string numFormat = "#####0." + new string('0', roundingDigits);
                 return total.ToString(numFormat);
             }
 
@@ -944,9 +944,9 @@ namespace DiagnoseFramework
         public static string CalculateActualValueFerrariMe73(ActualValues av)
         {
             // Builds two readings of the raw bytes. raw2 takes the first byte as the high byte
-            // through the swapped copy md; raw3_b reads av.RawValue in host order. A single byte
-            // is placed high in md, so raw2 becomes that byte times 256. Lengths other than one or
-            // two return an empty string.
+            // through the swapped copy md; raw3_b reads av.RawValue in host order, a single byte
+            // as it is. A single byte is placed high in md, so raw2 becomes that byte times 256.
+            // Lengths other than one or two return an empty string.
             double res = 0.0;
             byte RawValue1, RawValue2 = 0;
             byte[] md = new byte[2];
@@ -972,7 +972,7 @@ namespace DiagnoseFramework
             // For raw bytes {0x01, 0x2C}, md is {0x2C, 0x01}, so raw2 is 300. On a little-endian
             // host raw3_b is 0x2C01 = 11265.
             int raw2 = (BitConverter.ToInt16(md, 0));
-            int raw3_b = (BitConverter.ToInt16(av.RawValue, 0));
+            int raw3_b = (BitConverter.ToInt16(new byte[] { av.RawValue[0], RawValue2 }, 0));
 
             switch (av.FormulaType)
             {

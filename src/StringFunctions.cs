@@ -53,7 +53,7 @@ namespace DiagnoseFramework
                 {
                 return string.Empty;
                 }
-            byte num = ConvertStringToByteArray(array[0])[0];
+            byte num = Convert.ToByte(array[0], 16);
             text = ((byte)(num >> 6)).ToString();
             switch (Convert.ToInt32(text))
                 {
@@ -80,7 +80,7 @@ namespace DiagnoseFramework
 
         public static byte[] PCodeToByteCode(string pCode)
             {
-            var binBytes = new byte[pCode.Length - 1];
+            var binBytes = new byte[(pCode.Length - 1) / 2];
             var mask = pCode.Substring(0, 1);
             var pCodeHexPart = pCode.Substring(1, pCode.Length - 1);
             var i = 0;
