@@ -109,7 +109,7 @@ namespace DiagnoseFramework
 
         public static string ByteToLoadSignal(byte data)
         {
-            return ((float)(Convert.ToInt16(data) / 2 / 10)).ToString("0.0") + "%";
+            return ((float)Convert.ToInt16(data) / 2 / 10).ToString("0.0") + "%";
         }
 
         public static string BytesToTemp(byte[] data)
@@ -483,7 +483,7 @@ namespace DiagnoseFramework
 
         /// <summary>
         /// Uses the same bit-by-bit summing as the method above but visits the bytes from first to
-        /// last.
+        /// last, so the first byte ends up least significant: {0x01, 0x02} gives 513.
         /// </summary>
         public static int ReturnIntBigEndian(byte[] data)
         {
@@ -505,7 +505,7 @@ namespace DiagnoseFramework
                     }
                     idx--;
                 }
-                idx = (data.Length - j) * 8 + 7;
+                idx = (j + 1) * 8 + 7;
             }
 
             return (int)result;
@@ -2233,10 +2233,9 @@ namespace DiagnoseFramework
 
         static object calc_x_y_factor(byte x, byte y, double[] p) { return y * x * p[0]; }
         /// <summary>
-        /// Integer arithmetic: the product is divided by 512 with the remainder dropped, so x 200
-        /// and y 100 give 39. p is not read.
+        /// The product is divided by 512, so x 200 and y 100 give 39.0625. p is not read.
         /// </summary>
-        static object calc_x_y_div512(byte x, byte y, double[] p) { return y * x / 512; }
+        static object calc_x_y_div512(byte x, byte y, double[] p) { return y * x / 512.0; }
         static object calc_ysub_x_factor(byte x, byte y, double[] p) { return (y - p[0]) * x * p[1]; }
 
         static object calc_y_below_x(byte x, byte y, double[] p)
@@ -2286,11 +2285,11 @@ namespace DiagnoseFramework
 
         static object calc_time(byte x, byte y, double[] pp)
         {
-            // x above 24 or y above 60 gives "99:99"; otherwise x is printed with two digits, as
-            // 07 for 7.
+            // x above 24 or y above 60 gives "99:99"; otherwise x and y are printed as hours and
+            // minutes with two digits each, as 07:05 for 7 and 5.
             if (x > 24 || y > 60)
                 return "99:99";
-            return String.Format("{0:00}", x);
+            return String.Format("{0:00}:{1:00}", x, y);
         }
 
         static object calc_abs_128my_x(byte x, byte y, double[] p)
@@ -2315,9 +2314,9 @@ namespace DiagnoseFramework
 
         static object calc_y_div_x_100(byte x, byte y, double[] p)
         {
-            // An x of zero returns 0 before the division; the division itself is done on integers.
+            // An x of zero returns 0 before the division: x 4 and y 1 give 25.
             if (x == 0) return 0;
-            return y / x * 100;
+            return (double)y / x * 100;
         }
 
         static object calc_linear(byte x, byte y, double[] p) { return ((x * p[0] + y * p[1] + p[2]) * p[3]); }
@@ -2350,8 +2349,8 @@ namespace DiagnoseFramework
 
         static object calc_ym128_256_x_div180(byte x, byte y, double[] p)
         {
-            // Integer division by 180: x 104 and y 129 give (256 + 104) / 180 = 2.
-            return ((y - 128) * 256 + x) / 180;
+            // x 104 and y 129 give (256 + 104) / 180 = 2.
+            return ((y - 128) * 256 + x) / 180.0;
         }
 
         static object calc_signed_y_1023(byte x, byte y, double[] p)
@@ -2364,7 +2363,7 @@ namespace DiagnoseFramework
         static object calc_ym128_div_x(byte x, byte y, double[] p)
         {
             if (x == 0) return 0;
-            return (y - 128) / x;
+            return (y - 128) / (double)x;
         }
 
         /// <summary>
@@ -2378,8 +2377,8 @@ namespace DiagnoseFramework
 
         static object calc_x255_y211mx_div4080(byte x, byte y, double[] p)
         {
-            // Integer arithmetic: x 10 and y 100 give (2550 + 20100) / 4080 = 5.
-            return (x * 255 + y * (211 - x)) / 4080;
+            // x 10 and y 100 give (2550 + 20100) / 4080 = 5.55.
+            return (x * 255 + y * (211 - x)) / 4080.0;
         }
 
         static object calc_signed_y_1819(byte x, byte y, double[] p)

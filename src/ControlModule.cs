@@ -288,6 +288,7 @@ namespace DiagnoseFramework
                         {
                             fileName = mReference.FileName;
                             description = mReference.Description;
+                            ControlModule.FoundModuleDesc = description;
                             return mReference.ModuleID;
                         }
                     }
@@ -336,10 +337,16 @@ namespace DiagnoseFramework
                 new FileStream(fileName, FileMode.Open)){WhitespaceHandling = WhitespaceHandling.All, XmlResolver = null};
 
             XmlDocument xmlDocument = new XmlDocument();
-            xmlDocument.Load(reader);
+            try
+            {
+                xmlDocument.Load(reader);
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             LoadModule(xmlDocument);
-            reader.Close();
 
             if ((fileName.IndexOf("generalObj", StringComparison.Ordinal) > 0) && VAGSharedObjects.VagObjLoaded == true)
             {
@@ -754,10 +761,10 @@ namespace DiagnoseFramework
                         }
                         if (xa.Name == "pid_list")
                         {
-                            string[] values = xa.Value.Split(',');
-                            group.AVIds = new int[values.GetUpperBound(0)];
+                            string[] values = xa.Value.TrimEnd(',').Split(',');
+                            group.AVIds = new int[values.Length];
 
-                            for (int j = 0; j < values.GetUpperBound(0); j++)
+                            for (int j = 0; j < values.Length; j++)
                             {
                                 group.AVIds[j] = Convert.ToInt32(values[j]);
 
@@ -1320,7 +1327,7 @@ namespace DiagnoseFramework
             if (VAGSharedObjects.VagObjLoaded == false)
             {
                 var lookup = xmlDocument.GetElementsByTagName("lkupparts");
-                if(lookup.Count > 1)
+                if(lookup.Count > 0)
                 {
                     VAGLookups = new VAGLookup[lookup.Count];
                     VAGSharedObjects.VagObjLoaded = true;

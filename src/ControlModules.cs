@@ -17,6 +17,8 @@ namespace DiagnoseFramework
 				return ;
 
 			List.RemoveAt(index);
+			for (int i = index; i < Count; i++)
+				((IControlModule)List[i]).Index = i;
 		}
 
 		public ControlModule Item(int index)

@@ -24,6 +24,7 @@ namespace DiagnoseFramework
             catch
             {
             }
+            reader.Close();
             XmlNodeList moduleNodes = document.GetElementsByTagName(z.ej(0x5A51F3E0));
             ModuleRef = new ModuleReference[moduleNodes.Count];
             int index = 0;
@@ -64,7 +65,6 @@ namespace DiagnoseFramework
                 ModuleRef[index] = moduleReference;
                 index++;
             }
-            reader.Close();
         }
     }
 }

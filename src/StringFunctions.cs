@@ -539,6 +539,7 @@ namespace DiagnoseFramework
                 tempArray[ptr] = Convert.ToInt16(key.GetValue(s));
                 ptr++;
                 }
+            key.Close();
 
             return tempArray;
             }
@@ -596,6 +597,7 @@ namespace DiagnoseFramework
                 }
             else
                 {
+                key.Close();
                 Registry.CurrentUser.DeleteSubKeyTree(DefinedFilePaths.BaseRegistry + subKey);
                 key = Registry.CurrentUser.CreateSubKey(DefinedFilePaths.BaseRegistry + subKey);
                 }
@@ -608,6 +610,7 @@ namespace DiagnoseFramework
                         data[index].ToString(CultureInfo.InvariantCulture));
                     }
                 }
+            key?.Close();
             }
 
         public static bool ValidateVIN(string vin)
@@ -646,7 +649,7 @@ namespace DiagnoseFramework
                 {
                 return string.Empty;
                 }
-            var encoder = Encoding.UTF7;
+            var encoder = Encoding.ASCII;
             return encoder.GetString(data);
             }
 
@@ -967,7 +970,7 @@ namespace DiagnoseFramework
             {
             var returnString = string.Empty;
             var count = 0;
-            while (count < data.GetUpperBound(0))
+            while (count <= data.GetUpperBound(0))
                 {
                 returnString += Convert.ToString(data[count]);
                 returnString += " ";
@@ -1037,7 +1040,7 @@ namespace DiagnoseFramework
 
         public static int ConvertBytesToInt(byte[] data)
             {
-            return Convert.ToUInt16(data);
+            return BitConverter.ToUInt16(data, 0);
             }
 
         public static byte[] ConvertStringToByteArray(string data)
@@ -1432,7 +1435,7 @@ namespace DiagnoseFramework
                 }
             if (inputVal.IndexOf('h') > 0)
                 {
-                var temp = ConvertBitStringToByte(inputVal);
+                var temp = Convert.ToByte(inputVal.Replace("h", string.Empty), BitSizeShort);
                 return new[]
                     {
                     temp
@@ -1578,7 +1581,7 @@ namespace DiagnoseFramework
             var vRetVal = 0x00;
             var vShiftCount = 1;
 
-            if (pInput < 0x02 && pInput > 0x00)
+            if (pInput == 0x01 && pStartIndex == 1)
                 {
                 return pInput;
                 }
@@ -1626,7 +1629,7 @@ namespace DiagnoseFramework
                 }
             else
                 {
-                for (int i = 8 - 1; i > 0x01; i--)
+                for (int i = 8; i > 0x01; i--)
                     {
                     int vTest = 1 << (i - 1);
                     if ((pInput & vTest) == vTest)
@@ -1642,12 +1645,12 @@ namespace DiagnoseFramework
 
         public static byte GetBits(byte pInput, int pStartIndex)
             {
-            return GetBits(pInput, pStartIndex, 8, false);
+            return GetBits(pInput, pStartIndex, 9 - pStartIndex, false);
             }
 
         public static byte GetBits(byte pInput, int pStartIndex, bool pShift)
             {
-            return GetBits(pInput, pStartIndex, 8, pShift);
+            return GetBits(pInput, pStartIndex, 9 - pStartIndex, pShift);
             }
 
         public static byte GetBits(byte pInput, int pStartIndex, int pLength)
@@ -1677,7 +1680,10 @@ namespace DiagnoseFramework
                 desdecrypt,
                 CryptoStreamMode.Read);
 
-            return new StreamReader(cryptostreamDecr).ReadToEnd();
+            using (var reader = new StreamReader(cryptostreamDecr))
+                {
+                return reader.ReadToEnd();
+                }
             }
 
         public static Stream GetEncryptedFile(string sInputFilename, string sKey)
@@ -2150,11 +2156,11 @@ namespace DiagnoseFramework
                 {
                 return iNumberToRound - iModulus + iToNearest;
                 }
-            if (iModulus > iToNearest / 2)
+            if (iModulus * 2 >= iToNearest)
                 {
                 return iNumberToRound - iModulus + iToNearest;
                 }
-            if (iModulus < iToNearest / 2)
+            if (iModulus * 2 < iToNearest)
                 {
                 return iNumberToRound - iModulus;
                 }

@@ -106,6 +106,9 @@ public class CalcsTests
         Assert.Equal(string.Empty, Calcs.ComputeVagAdaptValue1(new byte[] { 37, 0x05, 0x05 }, out units));
         Assert.Equal(string.Empty, Calcs.ComputeVagAdaptValue1(new byte[] { 0, 1, 1 }, out units));
         Assert.Equal(string.Empty, Calcs.ComputeVAGAV(Value(999, 2, 1), out units));
+        Assert.Equal("25.0", Calcs.ComputeVagAdaptValue1(new byte[] { 33, 4, 1 }, out units));
+        Assert.Equal("0.250", Calcs.ComputeVagAdaptValue1(new byte[] { 61, 4, 129 }, out units));
+        Assert.Equal("07:05", Calcs.ComputeVagAdaptValue1(new byte[] { 44, 7, 5 }, out units));
     }
 
     [Fact]
@@ -125,6 +128,8 @@ public class CalcsTests
         Assert.Equal("1:02:05", Calcs.BytesToHoursMinutesSeconds(new byte[] { 0x0E, 0x8D }));
         Assert.Equal("1.50", Calcs.CalcSDIOperatingHours(new byte[] { 0x00, 0x00, 0xD2, 0xF0 }));
         Assert.Equal("60 °C/140 °F", Calcs.Temperature(144));
+        Assert.Equal("1.5%", Calcs.ByteToLoadSignal(30));
+        Assert.Equal(513, Calcs.ReturnIntBigEndian(new byte[] { 0x01, 0x02 }));
     }
 
     [Fact]

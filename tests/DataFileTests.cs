@@ -18,6 +18,7 @@ public class DataFileTests
     public void ModuleDefinitionLoadsWithTextsInTheSelectedLanguage()
     {
         ControlModule.SelectedLanguage = "DEU";
+        VAGSharedObjects.VagObjLoaded = false;
         var module = new ControlModule(Path.Combine(Data, "module.xml"));
 
         Assert.Equal("ME71", module.ModuleID);
@@ -27,6 +28,8 @@ public class DataFileTests
         Assert.Equal(1, module.FaultCodeOffset);
         Assert.Equal(new[] { "Engine speed", "Coolant" }, module.ActualValues.Select(a => a.Desc));
         Assert.Equal(40, module.ActualValues[1].DataB);
+        Assert.Equal(new[] { 1, 2 }, module.ActualValueGroups[0].AVIds);
+        Assert.Equal(0x0B, module.VAGLookups.Single().byte_2);
         Assert.Equal("KWP2000", module.ProtocolConfig.Protocol);
         Assert.Equal(10400, module.ProtocolConfig.BaudRate);
         Assert.Equal(0x7E0, module.ProtocolConfig.DeviceCanId);

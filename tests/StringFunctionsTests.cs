@@ -50,6 +50,7 @@ public class StringFunctionsTests
         Assert.Equal(new byte[] { 12 }, StringFunctions.ConvertOptionValue("12d", string.Empty));
         Assert.Equal(new byte[] { 0x1A }, StringFunctions.ConvertOptionValue("0x1A", "BMW"));
         Assert.Equal(new byte[] { 0x01, 0x2C }, StringFunctions.ConvertOptionValue("0x01 0x2C", "BMW"));
+        Assert.Equal(new byte[] { 0x1A }, StringFunctions.ConvertOptionValue("1Ah", string.Empty));
     }
 
     [Fact]
@@ -66,5 +67,23 @@ public class StringFunctionsTests
         Assert.Equal("2024", StringFunctions.ConvertBytesToBCD(new byte[] { 0x20, 0x24 }));
         Assert.Equal("BC", StringFunctions.ConvertBytesToAsciiString(new byte[] { 0x41, 0x42, 0x43 }, 1, 2));
         Assert.Equal(string.Empty, StringFunctions.ConvertBytesToAsciiString(new byte[] { 0x41 }, 1, 2));
+        Assert.Equal(300, StringFunctions.ConvertBytesToInt(new byte[] { 0x2C, 0x01 }));
+        Assert.Equal("1 2 ", StringFunctions.ConvertUint16SToHexString(new ushort[] { 1, 2 }));
+    }
+
+    [Fact]
+    public void BitsAreReadFromTheirOneBasedPositions()
+    {
+        Assert.True(StringFunctions.IsBitSet(0x80, 8));
+        Assert.False(StringFunctions.IsBitSet(0x01, 3));
+        Assert.Equal(0x0F, StringFunctions.GetBits(0xF0, 5));
+    }
+
+    [Fact]
+    public void RoundToNearestRoundsHalfUp()
+    {
+        Assert.Equal(20, StringFunctions.RoundToNearest(15, 10));
+        Assert.Equal(5, StringFunctions.RoundToNearest(7, 5));
+        Assert.Equal(7, StringFunctions.RoundToNearest(7, 1));
     }
 }

@@ -66,11 +66,13 @@ namespace DiagnoseFramework.DiagObjects
 
                 try
                 {
-                    StreamWriter writer = File.AppendText(WorkLogPath);
-                    logWriter = writer;
-                    logWriter.Write(data);
-                    logWriter.Flush();
-                    logWriter.Close();
+                    using (StreamWriter writer = File.AppendText(WorkLogPath))
+                    {
+                        logWriter = writer;
+                        logWriter.Write(data);
+                        logWriter.Flush();
+                        logWriter.Close();
+                    }
                 }
                 catch
                 {
