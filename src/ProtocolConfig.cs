@@ -45,101 +45,100 @@ namespace DiagnoseFramework
         {
             foreach (XmlNode node in xmlProtocol)
             {
-                XmlNode nd = node;
                 // The checks are independent ifs, not an else chain, so each attribute is compared
                 // with every name. An attribute that matches none is skipped, and a node may set
                 // any subset of the properties while leaving the rest as they were.
-                foreach (XmlAttribute at in nd.Attributes)
+                foreach (XmlAttribute attribute in node.Attributes)
                 {
                     // Byte settings are parsed as decimal. Convert.ToByte throws FormatException
                     // for non-numeric text and OverflowException outside 0 to 255, for example on
                     // 300, and either exception aborts the whole constructor.
-                    if (at.Name == z.ej(1515320115))
+                    if (attribute.Name == z.ej(1515320115))
                     {
-                        this.InitAddress = Convert.ToByte(at.Value);
+                        this.InitAddress = Convert.ToByte(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515320157))
+                    if (attribute.Name == z.ej(1515320157))
                     {
-                        this.MessageAddress = Convert.ToByte(at.Value);
+                        this.MessageAddress = Convert.ToByte(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515320170))
+                    if (attribute.Name == z.ej(1515320170))
                     {
-                        this.ToolAddress = Convert.ToByte(at.Value);
+                        this.ToolAddress = Convert.ToByte(attribute.Value);
                     }
                     // The baud rate and the two timing values are decimal Int32 text stored as
                     // given, with no range check.
-                    if (at.Name == z.ej(1515320180))
+                    if (attribute.Name == z.ej(1515320180))
                     {
-                        this.BaudRate = Convert.ToInt32(at.Value);
+                        this.BaudRate = Convert.ToInt32(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319947))
+                    if (attribute.Name == z.ej(1515319947))
                     {
-                        this.InterPacketTime = Convert.ToInt32(at.Value);
+                        this.InterPacketTime = Convert.ToInt32(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319953))
+                    if (attribute.Name == z.ej(1515319953))
                     {
-                        this.InterByteTime = Convert.ToInt32(at.Value);
+                        this.InterByteTime = Convert.ToInt32(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319997))
+                    if (attribute.Name == z.ej(1515319997))
                     {
-                        this.KLine = Convert.ToByte(at.Value);
+                        this.KLine = Convert.ToByte(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319985))
+                    if (attribute.Name == z.ej(1515319985))
                     {
-                        this.InitType = at.Value;
+                        this.InitType = attribute.Value;
                     }
                     // CAN identifiers are parsed in base 16, so the text 7E0 becomes 0x07E0, which
                     // is 2016. More than four significant hex digits overflow UInt16 and throw
                     // OverflowException.
-                    if (at.Name == z.ej(1515320000))
+                    if (attribute.Name == z.ej(1515320000))
                     {
-                        this.DeviceCanId = Convert.ToUInt16(at.Value, 0x10);
+                        this.DeviceCanId = Convert.ToUInt16(attribute.Value, 0x10);
                     }
-                    if (at.Name == z.ej(1515320018))
+                    if (attribute.Name == z.ej(1515320018))
                     {
-                        this.SourceCanId = Convert.ToUInt16(at.Value, 0x10);
+                        this.SourceCanId = Convert.ToUInt16(attribute.Value, 0x10);
                     }
-                    if (at.Name == z.ej(1515320060))
+                    if (attribute.Name == z.ej(1515320060))
                     {
-                        this.SeedKey = at.Value;
+                        this.SeedKey = attribute.Value;
                     }
                     // Login is read as hexadecimal, unlike the other Int32 settings, so 10 yields
                     // 16. Eight hex digits with the top bit set come out negative, for example
                     // FFFFFFFF gives -1.
-                    if (at.Name == z.ej(1515318892))
+                    if (attribute.Name == z.ej(1515318892))
                     {
-                        this.Login = Convert.ToInt32(at.Value, 0x10);
+                        this.Login = Convert.ToInt32(attribute.Value, 0x10);
                     }
                     // RouteConfig takes whatever array StringFunctions.ConvertXMLStringToBytes
                     // returns for the text, replacing any array set by an earlier node.
-                    if (at.Name == z.ej(1515320050))
+                    if (attribute.Name == z.ej(1515320050))
                     {
-                        this.RouteConfig = StringFunctions.ConvertXMLStringToBytes(at.Value);
+                        this.RouteConfig = StringFunctions.ConvertXMLStringToBytes(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319836))
+                    if (attribute.Name == z.ej(1515319836))
                     {
-                        this.RouteCanId = Convert.ToUInt16(at.Value, 0x10);
+                        this.RouteCanId = Convert.ToUInt16(attribute.Value, 0x10);
                     }
                     // Convert.ToBoolean accepts True or False in any letter case, with surrounding
                     // spaces allowed, and throws FormatException for anything else, such as 1 or
                     // yes.
-                    if (at.Name == z.ej(1515319853))
+                    if (attribute.Name == z.ej(1515319853))
                     {
-                        this.FilterCAN = Convert.ToBoolean(at.Value);
+                        this.FilterCAN = Convert.ToBoolean(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319869))
+                    if (attribute.Name == z.ej(1515319869))
                     {
-                        this.BitLength = Convert.ToInt32(at.Value);
+                        this.BitLength = Convert.ToInt32(attribute.Value);
                     }
-                    if (at.Name == z.ej(1515319885))
+                    if (attribute.Name == z.ej(1515319885))
                     {
-                        this.Type23 = Convert.ToByte(at.Value);
+                        this.Type23 = Convert.ToByte(attribute.Value);
                     }
                 }
                 // InnerText joins all text beneath the node, including the text of child elements.
                 // An element with no text gives an empty string rather than null, so Protocol is
                 // never null once a node has been read.
-                this.Protocol = nd.InnerText;
+                this.Protocol = node.InnerText;
             }
         }
 

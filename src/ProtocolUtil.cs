@@ -82,12 +82,12 @@ namespace DiagnoseFramework
         /// </summary>
         public static byte CalcBMWXORChecksum(byte[] message)
         {
-            byte num = 0;
+            byte checksum = 0;
             for (int i = 0; i < message.GetUpperBound(0); i++)
             {
-                num = (byte) (message[i] ^ num);
+                checksum = (byte) (message[i] ^ checksum);
             }
-            return num;
+            return checksum;
         }
 
         /// <summary>
@@ -96,12 +96,12 @@ namespace DiagnoseFramework
         /// </summary>
         public static byte CalcChecksumKWP2000(byte[] message)
         {
-            byte num = 0;
+            byte checksum = 0;
             for (int i = 0; i < message.GetUpperBound(0); i++)
             {
-                num = (byte) ((num + message[i]) % 0x100);
+                checksum = (byte) ((checksum + message[i]) % 0x100);
             }
-            return num;
+            return checksum;
         }
 
         /// <summary>
@@ -134,22 +134,22 @@ namespace DiagnoseFramework
             byte[] buffer;
             if (dataToSend.Length > 60)
             {
-                int num2 = dataToSend.GetLength(0) + 5;
-                byte[] buffer2 = new byte[num2];
-                buffer2[0] = 0x80;
-                buffer2[1] = messageAddress;
-                buffer2[2] = toolAddress;
-                buffer2[3] = Convert.ToByte(dataToSend.Length);
+                int longLength = dataToSend.GetLength(0) + 5;
+                byte[] longBuffer = new byte[longLength];
+                longBuffer[0] = 0x80;
+                longBuffer[1] = messageAddress;
+                longBuffer[2] = toolAddress;
+                longBuffer[3] = Convert.ToByte(dataToSend.Length);
                 for (int j = 0; j <= dataToSend.GetUpperBound(0); j++)
                 {
-                    buffer2[j + 4] = dataToSend[j];
+                    longBuffer[j + 4] = dataToSend[j];
                 }
-                buffer2[num2 - 1] = CalcChecksumKWP2000(buffer2);
-                return buffer2;
+                longBuffer[longLength - 1] = CalcChecksumKWP2000(longBuffer);
+                return longBuffer;
             }
             length = dataToSend.GetLength(0) + 4;
             buffer = new byte[length];
-            buffer[0] = Convert.ToByte((int) (length + 0x7c));
+            buffer[0] = Convert.ToByte(length + 0x7c);
             buffer[1] = messageAddress;
             buffer[2] = toolAddress;
             for (int i = 0; i < dataToSend.Length; i++)
