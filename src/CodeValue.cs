@@ -8,7 +8,7 @@ namespace DiagnoseFramework
 		#region Fields
 
 		private DiagnoseFramework.CodeValueOption[] codeValueOption;
-		private int currentOption;
+		private int codingSegmentReferance;
 		private string currentSelection;
 		private int optionCount;
 		private bool supportsCustomEntry;
@@ -38,11 +38,11 @@ namespace DiagnoseFramework
 		{
 			get
 			{
-				return this.currentOption;
+				return this.codingSegmentReferance;
 			}
 			set
 			{
-				this.currentOption = value;
+				this.codingSegmentReferance = value;
 			}
 		}
 

@@ -387,9 +387,9 @@ namespace DiagnoseFramework
             if (modInfoFile != null)
                 ModuleInformationFile = modInfoFile.InnerText;
 
-            var so2272LNode = xmlDocument.SelectSingleNode("XZO/ssd2272Locations");
-            if (so2272LNode != null)
-                ShortDescription = DesiredLanguage(so2272LNode);
+            var shortDescriptionNode = xmlDocument.SelectSingleNode("XZO/ssd2272Locations");
+            if (shortDescriptionNode != null)
+                ShortDescription = DesiredLanguage(shortDescriptionNode);
 
             var commandClearFaults = xmlDocument.SelectSingleNode("XZO/ccf");
             if (commandClearFaults != null)
@@ -450,20 +450,20 @@ namespace DiagnoseFramework
             {
                 this.SupportsOutputTest = true;
             }
-            var infoFiled = xmlDocument.GetElementsByTagName("cidinfo_field");
-            InformationPositiveValues = new string[infoFiled.Count];
+            var infoFields = xmlDocument.GetElementsByTagName("cidinfo_field");
+            InformationPositiveValues = new string[infoFields.Count];
 
             int i = 0;
-            foreach (XmlNode fields in infoFiled)
+            foreach (XmlNode field in infoFields)
             {
-                foreach (XmlAttribute array in fields.Attributes)
+                foreach (XmlAttribute attribute in field.Attributes)
                 {
-                    if (array.Name == "name")
+                    if (attribute.Name == "name")
                     {
-                        InformationPositiveField = array.Value;
+                        InformationPositiveField = attribute.Value;
                     }
                 }
-                InformationPositiveValues[i] = fields.FirstChild.InnerText;
+                InformationPositiveValues[i] = field.FirstChild.InnerText;
                 i++;
             }
 
@@ -829,12 +829,12 @@ namespace DiagnoseFramework
                             InputSignals[i].BlockId = Convert.ToInt16(xa.Value);
                         }
                     }
-                    foreach (XmlNode z in xn.SelectNodes("item"))
+                    foreach (XmlNode item in xn.SelectNodes("item"))
                     {
                         if (InputSignals[i].values == null)
                             InputSignals[i].values = new Dictionary<int, string>();
                         // ReSharper disable once PossibleNullReferenceException
-                        InputSignals[i].values[int.Parse(z.Attributes["index"].InnerText)] = DesiredLanguage(z);
+                        InputSignals[i].values[int.Parse(item.Attributes["index"].InnerText)] = DesiredLanguage(item);
                     }
                     InputSignals[i].desc = DesiredLanguage(xn);
                     i++;
@@ -1026,7 +1026,7 @@ namespace DiagnoseFramework
             {
                 this.SupportsCoding = true;
 
-                int intValue = 0;
+                int index = 0;
                 foreach (XmlNode xn in codings)
                 {
                     CodingReferance cr = new CodingReferance();
@@ -1058,8 +1058,8 @@ namespace DiagnoseFramework
                         }
                     }
                     cr.fileName = DesiredLanguage(xn);
-                    codingList[intValue] = cr;
-                    intValue++;
+                    codingList[index] = cr;
+                    index++;
                 }
                 this.CodingReferance = codingList;
             }
