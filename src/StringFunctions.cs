@@ -45,37 +45,36 @@ namespace DiagnoseFramework
             return KubotaPCode(ConvertBytesToHexString(code));
             }
 
-        public static string KubotaPCode(string string_0)
+        public static string KubotaPCode(string hexCode)
             {
-            string text = string.Empty;
-            string[] array = string_0.Split(' ');
-            if (array.Length < 2)
+            string[] hexBytes = hexCode.Split(' ');
+            if (hexBytes.Length < 2)
                 {
                 return string.Empty;
                 }
-            byte num = Convert.ToByte(array[0], 16);
-            text = ((byte)(num >> 6)).ToString();
-            switch (Convert.ToInt32(text))
+            byte firstByte = Convert.ToByte(hexBytes[0], 16);
+            string letter;
+            switch (firstByte >> 6)
                 {
                     case 0:
-                        text = "P";
+                        letter = "P";
                         break;
                     case 1:
-                        text = "C";
+                        letter = "C";
                         break;
                     case 2:
-                        text = "B";
+                        letter = "B";
                         break;
                     case 3:
-                        text = "U";
+                        letter = "U";
                         break;
                     default:
-                        text = string.Empty;
+                        letter = string.Empty;
                         break;
                 }
-            string text2 = ((byte)((byte)(num << 2) >> 6)).ToString();
-            string text3 = ((byte)((byte)(num << 4) >> 4)).ToString();
-            return text + text2 + text3 + array[1];
+            string secondDigit = ((byte)(firstByte << 2) >> 6).ToString();
+            string thirdDigit = ((byte)(firstByte << 4) >> 4).ToString();
+            return letter + secondDigit + thirdDigit + hexBytes[1];
             }
 
         public static byte[] PCodeToByteCode(string pCode)
@@ -714,9 +713,8 @@ namespace DiagnoseFramework
                 {
                 return strParam.Substring(strParam.Length - iLen, iLen);
                 }
-            catch (Exception ex)
+            catch (Exception)
                 {
-                var temp = ex.InnerException;
                 return string.Empty;
                 }
             }
@@ -1217,14 +1215,14 @@ namespace DiagnoseFramework
                 {
                 dataMatch = dataMatch.Replace("b", string.Empty);
                 }
-            var flag = false;
+            var oneFound = false;
             for (var i = 0; i < dataMatch.Length; i++)
                 {
                 if (dataMatch.Substring(i, 1) == "1")
                     {
-                    flag = true;
+                    oneFound = true;
                     }
-                if (flag && dataMatch.Substring(i, 1) == "0")
+                if (oneFound && dataMatch.Substring(i, 1) == "0")
                     {
                     var count = dataMatch.Length - (i);
                     returnValue <<= count;
@@ -1837,7 +1835,7 @@ namespace DiagnoseFramework
                 {
                 return xmlData;
                 }
-            var bArraySoll = string.Empty;
+            var englishText = string.Empty;
             var innerText = string.Empty;
             var xmlNamespaceManager = new XmlNamespaceManager(new NameTable());
 
@@ -1856,7 +1854,7 @@ namespace DiagnoseFramework
                             // Element text
                             if (reader.XmlLang == "en")
                                 {
-                                bArraySoll = reader.Value;
+                                englishText = reader.Value;
                                 }
                             if (reader.XmlLang == currentCulture)
                                 {
@@ -1875,7 +1873,7 @@ namespace DiagnoseFramework
                 }
             if (innerText == string.Empty)
                 {
-                return bArraySoll;
+                return englishText;
                 }
             return innerText;
             }
@@ -2059,7 +2057,7 @@ namespace DiagnoseFramework
         public static byte[] GetCurrentDateUDSByteFormat()
             {
 
-            var endian = new byte[3];
+            var dateBytes = new byte[3];
             var now = DateTime.Now;
 
             var year = now.Year;
@@ -2076,11 +2074,11 @@ namespace DiagnoseFramework
             var byteDay = Convert.ToByte(strDay, BitSizeShort);
 
 
-            endian[0] = byteYear;
-            endian[1] = byteMonth;
-            endian[2] = byteDay;
+            dateBytes[0] = byteYear;
+            dateBytes[1] = byteMonth;
+            dateBytes[2] = byteDay;
 
-            return endian;
+            return dateBytes;
             }
 
         public static DateTime ByteArrayToDateTimeUDS(byte[] data)
