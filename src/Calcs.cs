@@ -67,9 +67,7 @@ namespace DiagnoseFramework
         /// </summary>
         public static string BoolByteToString(byte recByte)
         {
-            byte temp = recByte;
-
-            if (temp == 0)
+            if (recByte == 0)
             {
                 return "FALSE";
             }
@@ -116,7 +114,7 @@ namespace DiagnoseFramework
         {
             // Reads the first two bytes as a signed 16-bit value in host order, in tenths of a
             // degree offset by 40. Bytes 0x84, 0x03 give 900, which is 50 °C and 122 °F.
-            double tempCelsius = ((Convert.ToInt16(BitConverter.ToInt16(data, 0))) * 0.1) - 40;
+            double tempCelsius = (BitConverter.ToInt16(data, 0) * 0.1) - 40;
             double tempFahrenheit = (tempCelsius * 1.8) + 32;
 
             // Both scales are rounded to one decimal and printed with the invariant culture, so
@@ -266,7 +264,7 @@ namespace DiagnoseFramework
         public static string Pressure(byte data)
         {
             // 5 kPa per count, so a byte covers 0 to 1275 kPa.
-            return ((double)(data * 5)).ToString("###0") + " kPa";
+            return (data * 5).ToString("###0") + " kPa";
         }
 
         public static string ABSvoltage(byte data)
@@ -283,10 +281,8 @@ namespace DiagnoseFramework
 
         public static string HandBrakeSet(byte data)
         {
-            byte temp = data;
-
             // Only the exact value 3 counts as set; 1, 2 or any other value reads Not Set.
-            if (temp == 3)
+            if (data == 3)
             {
                 return "Set";
             }
@@ -331,7 +327,7 @@ namespace DiagnoseFramework
             // seconds. 3725 splits into 1 hour, 125 seconds left, then 2 minutes and 5 seconds.
             int temp = ReturnIntLittleEndian(data);
 
-            int hours = (int)temp / 3600;
+            int hours = temp / 3600;
             int remain = temp - (hours * 3600);
             int minutes = remain / 60;
             remain = remain - (minutes * 60);
@@ -759,18 +755,16 @@ namespace DiagnoseFramework
 
         public static string FormulaSpecialIACV(byte[] data, double DataA, double DataB, double DataC, double DataD, string units, int roundingDigits)
         {
-            int two5six = 256;
             // With DataA 1 and bytes {128, 250}: (256 - 250) * 1 - 1 * 128 / 256 = 6 - 0.5 = 5.5.
             // DataB, DataC and DataD are not read.
-            return RoundOff((two5six - (double)data[1]) * DataA - (DataA * (double)data[0] / two5six), roundingDigits);
+            return RoundOff((256 - (double)data[1]) * DataA - (DataA * (double)data[0] / 256), roundingDigits);
         }
 
         public static string FormulaSpecialHo2S(byte[] data, double DataA, double DataB, double DataC, double DataD, string units, int roundingDigits)
         {
-            double value = 0;
             // data[0] is scaled by DataD and added to data[1] scaled by DataC. With DataD 0.005
             // and DataC 0.01, {100, 50} gives 0.5 + 0.5 = 1.
-            value = (double)data[0] * DataD;
+            double value = (double)data[0] * DataD;
             return RoundOff(value + (double)data[1] * DataC, roundingDigits);
         }
 
@@ -1069,7 +1063,7 @@ namespace DiagnoseFramework
                     res = (200 * raw3_b) / 65536;
                     break;
                 case 32:  //Air_Pump_demand
-                    res = (double)(raw3_b * 0.25);
+                    res = raw3_b * 0.25;
                     break;
                 case 33:  //WGDC 
                 case 34:  //WGDC_linear
@@ -1801,15 +1795,12 @@ namespace DiagnoseFramework
         #region Cayenne
 
         /// <summary>
-        /// True when every bit of b2 is also set in b1; other bits of b1 do not matter, and a b2 of
-        /// zero is always true.
+        /// True when every bit of mask is also set in value; other bits of value do not matter, and
+        /// a mask of zero is always true.
         /// </summary>
-        static private bool IsMaskSet(byte b1, byte b2)
+        static private bool IsMaskSet(byte value, byte mask)
         {
-            byte d1 = b1;
-            byte d2 = b2;
-
-            if ((d1 & d2) == d2)
+            if ((value & mask) == mask)
             {
                 return true;
             }
